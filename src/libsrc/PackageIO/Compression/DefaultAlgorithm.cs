@@ -1,0 +1,10 @@
+using PackageIO;
+
+namespace PackageIO.Compression
+{
+    public enum Mode
+    {
+        Compress,
+        Decompress
+    }
+}
