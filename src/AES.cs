@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Security.Cryptography;
 
 namespace PackageIO.Encryption
@@ -260,6 +261,38 @@ namespace PackageIO.Encryption
         public byte[] TransformFinalBlock(byte[] Buffer, Mode Mode)
         {
             return this.TransformBlock(Buffer, Mode);
+        }
+
+        /// <summary>
+        /// Encrypts the bytes of the buffer from Index through Length and hands them back through Buffer.
+        /// </summary>
+        private void EncryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
+        {
+            Enc = Alg.CreateEncryptor();
+            Buffer = TransformStream(Buffer, Index, Length, Enc);
+        }
+
+        /// <summary>
+        /// Decrypts the bytes of the buffer from Index through Length and hands them back through Buffer.
+        /// </summary>
+        private void DecryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
+        {
+            Dec = Alg.CreateDecryptor();
+            Buffer = TransformStream(Buffer, Index, Length, Dec);
+        }
+
+        /// <summary>
+        /// Runs the bytes of the buffer from Index through Length through a CryptoStream with the passed in transform.
+        /// </summary>
+        private static byte[] TransformStream(byte[] Buffer, uint Index, uint Length, ICryptoTransform Transform)
+        {
+            using (MemoryStream MS = new MemoryStream())
+            using (CryptoStream CS = new CryptoStream(MS, Transform, CryptoStreamMode.Write))
+            {
+                CS.Write(Buffer, (int)Index, (int)Length);
+                CS.FlushFinalBlock();
+                return MS.ToArray();
+            }
         }
 
         /// <summary>

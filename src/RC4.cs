@@ -12,6 +12,8 @@ namespace Isolib.Encryptions
 
 		private int keyLength;
 
+		private int index;
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public RC4()
 		{
@@ -38,6 +40,17 @@ namespace Isolib.Encryptions
 					num++;
 				}
 				while (num <= 255);
+				counter = 0;
+				index = 0;
+				num = 0;
+				do
+				{
+					index = GetIndexFromLong((index + state[num] + key[num % keyLength]) & 0xFF);
+					SwapWords(state, num, index);
+					num++;
+				}
+				while (num <= 255);
+				index = 0;
 			}
 		}
 
@@ -60,6 +73,17 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void TransformBlock(ref byte[] Data, int Index, int Count)
 		{
+			checked
+			{
+				int num = Index + Count - 1;
+				for (int i = Index; i <= num; i++)
+				{
+					counter = (counter + 1) & 0xFF;
+					index = GetIndexFromLong((index + state[counter]) & 0xFF);
+					SwapWords(state, counter, index);
+					Data[i] = (byte)(Data[i] ^ ExtractByte(state[(state[counter] + state[index]) & 0xFF]));
+				}
+			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -77,6 +101,7 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void TransformFinalBlock(ref byte[] Data, int Index, int Count)
 		{
+			TransformBlock(ref Data, Index, Count);
 			FreeHandle((object)this);
 		}
 
@@ -102,7 +127,14 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public object Clone()
 		{
-			return null;
+			RC4 rC = new RC4();
+			rC.key = (byte[])key.Clone();
+			rC.keyLength = keyLength;
+			rC.counter = counter;
+			rC.index = index;
+			rC.state = new uint[256];
+			SwapState(rC.state, state, 256);
+			return rC;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -130,6 +162,20 @@ namespace Isolib.Encryptions
 		internal static uint RotateWord(uint value)
 		{
 			return value;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static uint GetWordFromLong(long value)
+		{
+			return checked((uint)value);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SwapWords(uint[] words, int first, int second)
+		{
+			uint num = words[first];
+			words[first] = words[second];
+			words[second] = num;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -182,7 +228,7 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static int GetHandleSize(object target)
 		{
-			return ((RC4)target).GetHashCode();
+			return ((RC4)target).GetHashCode() & int.MaxValue;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

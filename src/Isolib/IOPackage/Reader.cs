@@ -707,6 +707,22 @@ namespace Isolib.IOPackage
             }
         }
 
+        int ByteSearch(byte[] searchData)
+        {
+            long tmpPosition = _stream.Position;
+            byte[] readBuffers = _reader.ReadBytes((int)(_stream.Length - tmpPosition));
+            _stream.Position = tmpPosition;
+            for (var h = 0; h + searchData.Length <= readBuffers.Length; h++)
+            {
+                var j = 0;
+                while (j < searchData.Length && readBuffers[h + j] == searchData[j])
+                    j++;
+                if (j == searchData.Length)
+                    return (int)(tmpPosition + h);
+            }
+            return -1;
+        }
+
         public long[] SearchHexString(string data, bool firstFind, long startPosition=0) {
             
             long tmpPosition = _stream.Position;

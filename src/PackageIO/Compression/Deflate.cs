@@ -16,6 +16,46 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
+		{
+			checked
+			{
+				try
+				{
+					MemoryStream memoryStream = new MemoryStream();
+					switch (Mode)
+					{
+						case Mode.Compress:
+							stream = new DeflateStream(memoryStream, CompressionMode.Compress);
+							stream.Write(Buffer, (int)Index, (int)Length);
+							Commit((object)stream);
+							break;
+						case Mode.Decompress:
+						{
+							stream = new DeflateStream(new MemoryStream(Buffer, (int)Index, (int)Length), CompressionMode.Decompress);
+							byte[] array = new byte[4096];
+							int count;
+							while ((count = ReadBlock((object)stream, (object)array, 0, array.Length)) > 0)
+							{
+								memoryStream.Write(array, 0, count);
+							}
+							break;
+						}
+						default:
+							return Buffer;
+					}
+					return memoryStream.ToArray();
+				}
+				catch (Exception ex)
+				{
+					Close((object)ex);
+					ResetStream((object)this);
+					return null;
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public byte[] TransformBlock(byte[] Buffer, uint Length, Mode Mode)
 		{
 			return TransformBlock(Buffer, 0u, Length, Mode);

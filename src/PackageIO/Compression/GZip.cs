@@ -16,6 +16,46 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
+		{
+			checked
+			{
+				try
+				{
+					MemoryStream memoryStream = new MemoryStream();
+					switch (Mode)
+					{
+						case Mode.Compress:
+							stream = new GZipStream(memoryStream, CompressionMode.Compress);
+							stream.Write(Buffer, (int)Index, (int)Length);
+							CommitGzip((object)stream);
+							break;
+						case Mode.Decompress:
+						{
+							stream = new GZipStream(new MemoryStream(Buffer, (int)Index, (int)Length), CompressionMode.Decompress);
+							byte[] array = new byte[4096];
+							int count;
+							while ((count = ReadGzipBlock((object)stream, (object)array, 0, array.Length)) > 0)
+							{
+								memoryStream.Write(array, 0, count);
+							}
+							break;
+						}
+						default:
+							return Buffer;
+					}
+					return memoryStream.ToArray();
+				}
+				catch (Exception ex)
+				{
+					CloseGzip((object)ex);
+					ResetGzip((object)this);
+					return null;
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public byte[] TransformBlock(byte[] Buffer, uint Length, Mode Mode)
 		{
 			return TransformBlock(Buffer, 0u, Length, Mode);
