@@ -56,6 +56,10 @@ namespace PackageIO.Tests
             Assert.False(Functions.IsValidBitString("012"));
             Assert.True(Functions.IsValidNumeric(360));
             Assert.False(Functions.IsValidNumeric(-360));
+            Assert.True(Functions.IsValidXboxString("xbox 360"));
+            Assert.False(Functions.IsValidXboxString("Xbox"));
+            Assert.False(Functions.IsValidXboxString("a:b"));
+            Assert.False(Functions.IsValidXboxString("a{b"));
         }
 
         [Fact]
@@ -67,6 +71,7 @@ namespace PackageIO.Tests
             Assert.Equal("2:3", Functions.GetRatio(4, 6));
             Assert.Equal("00:00", Functions.GetRatio(0, 0));
             Assert.Equal("12%", Functions.GetPercentage(25, 200));
+            Assert.Equal(33.33 + "%", Functions.GetPercentage(1, 3, 2));
             Assert.Equal("0%", Functions.GetPercentage(300, 200));
             Assert.Equal("0%", Functions.GetPercentage(1, 0));
             Assert.Equal(-128L, Functions.PowMin(8));
