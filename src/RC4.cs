@@ -121,7 +121,6 @@ namespace Isolib.Encryptions
 		public void Reset()
 		{
 			InitializeState();
-			RequestCollection(GetHandleSize((object)this), GCCollectionMode.Forced);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

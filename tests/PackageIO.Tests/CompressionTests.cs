@@ -37,6 +37,7 @@ namespace PackageIO.Tests
         [Fact]
         public void DeflateCompressesAndDecompressesRawDeflate()
         {
+            new Deflate().Dispose();
             var Deflate = new Deflate();
             CheckTransforms(Deflate.TransformBlock, Output => new DeflateStream(Output, CompressionMode.Compress));
             Assert.Equal(Data, Deflate.TransformBlock(Deflate.TransformBlock(Data, Mode.Compress), Mode.Decompress));
@@ -46,6 +47,7 @@ namespace PackageIO.Tests
         [Fact]
         public void GZipCompressesAndDecompressesGzipFormat()
         {
+            new GZip().Dispose();
             var GZip = new GZip();
             CheckTransforms(GZip.TransformBlock, Output => new GZipStream(Output, CompressionMode.Compress));
             byte[] Compressed = GZip.TransformBlock(Data, (uint)Data.Length, Mode.Compress);

@@ -49,6 +49,10 @@ namespace PackageIO.Tests
 
             Hash[19] ^= 1;
             Assert.False(Signer.VerifyHash(Hash, Signature));
+
+            byte[] Ripemd = new RIPEMD160Managed().ComputeHash(Data);
+            Assert.True(Signer.VerifyHash(Ripemd, Signer.SignHash(Ripemd, 0, 20, "ripemd160"), "ripemd160"));
+            Assert.True(Signer.ValidateSignature(Ripemd, Signer.GenerateSignature(Ripemd, "ripemd160"), "ripemd160"));
         }
     }
 }

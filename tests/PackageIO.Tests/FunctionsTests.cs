@@ -16,6 +16,7 @@ namespace PackageIO.Tests
             Assert.Equal(new byte[] { 1, 4, 5 }, Functions.DeleteBytes(Bytes, 1, 2));
             Assert.Same(Bytes, Functions.DeleteBytes(Bytes, 4, 2));
             Assert.Equal(new byte[] { 1, 8, 7, 2, 3, 4, 5 }, Functions.InsertBytes(ref Bytes, 1, new byte[] { 9, 8, 7 }, 1, 2));
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 9, 8, 7, 5 }, Functions.InsertBytes(ref Bytes, 4, new byte[] { 9, 8, 7 }, 0, 3));
             Assert.Equal(new byte[] { 1, 2, 4, 5 }, Functions.RemoveByte(Bytes, 3));
             Assert.Same(Bytes, Functions.RemoveByte(Bytes, 6));
 

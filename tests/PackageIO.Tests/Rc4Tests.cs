@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text;
 using Isolib.Encryptions;
@@ -42,7 +43,9 @@ namespace PackageIO.Tests
             Assert.Equal(Whole.Skip(10), FromCopy);
 
             byte[] Ranged = new byte[8];
+            int Collections = GC.CollectionCount(GC.MaxGeneration);
             Rc4.Reset();
+            Assert.Equal(Collections, GC.CollectionCount(GC.MaxGeneration));
             Rc4.TransformBlock(ref Ranged, 2, 4);
             Assert.Equal(new byte[2].Concat(Whole.Take(4)).Concat(new byte[2]), Ranged);
 

@@ -52,6 +52,7 @@ namespace PackageIO.Tests
 
             string Path = System.IO.Path.GetTempFileName();
             File.WriteAllBytes(Path, Data);
+            using (new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (var FromFile = new Reader(Path, true))
                 ReadsBigEndianValues(FromFile);
             File.Delete(Path);
@@ -91,6 +92,8 @@ namespace PackageIO.Tests
             Assert.Equal("DEADBEEF", Little.ReadHexString(4));
             Assert.Equal(0xDEADBEEFu, new Reader(Data, false) { Position = 14 }.PeekUInt32(true));
             Assert.Equal(0xEFBEADDEu, new Reader(Data, true) { Position = 14 }.ReadUInt32(false));
+            Assert.Equal(-3, new Reader(new byte[] { 0xFD, 0xFF, 0xFF }, false).ReadInt24());
+            Assert.Equal(-3L, new Reader(new byte[] { 0xFD, 0xFF, 0xFF, 0xFF, 0xFF }, false).PeekInt40());
         }
 
         [Fact]
@@ -104,9 +107,14 @@ namespace PackageIO.Tests
             Assert.Equal(new long[] { -1, -1 }, Reader.SearchHexString("BADBAD", true));
             Assert.Equal(4, Reader.Position);
 
+            Assert.Equal(-1, Reader.SearchString("LIVE", StringType.ASCII, 56));
             Reader.Position = 56;
-            Assert.Equal(-1, Reader.SearchString("LIVE", StringType.ASCII));
             Assert.Equal(-1, Reader.SearchHexString("DEADBEEF"));
+
+            byte[] Large = new byte[1024 * 1024 + 4];
+            Array.Copy(new byte[] { 0xDE, 0xAD, 0xBE, 0xEF }, 0, Large, 1024 * 1024 - 2, 4);
+            Assert.Equal(1024 * 1024 - 2, new Reader(Large, true).SearchHexString("DEADBEEF"));
+            Assert.Equal(new long[] { 1024 * 1024 - 2, 8 }, new Reader(Large, true).SearchHexString("DEADBEEF", true));
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Isolib.IOPackage
 
         public Reader(string path, bool isBigEndian)
         {
-            _stream = new FileStream(path, FileMode.Open);
+            _stream = new FileStream(path, FileMode.Open, FileAccess.Read);
             _reader = new BinaryReader(_stream);
             _isBigEndian = isBigEndian;
             _isStreamOwner = true;
@@ -163,7 +163,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(3);
             Array.Resize(ref reAr, 4);
-            int reData = BitConverter.ToInt32(reAr, 0);
+            int reData = (BitConverter.ToInt32(reAr, 0) << 8) >> 8;
             if (_isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt32(reData) >> 8;
@@ -179,7 +179,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(3);
             Array.Resize(ref reAr, 4);
-            int reData = BitConverter.ToInt32(reAr, 0);
+            int reData = (BitConverter.ToInt32(reAr, 0) << 8) >> 8;
             if (isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt32(reData) >> 8;
@@ -225,7 +225,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(5);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 24) >> 24;
             if (_isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 24;
@@ -241,7 +241,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(5);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 24) >> 24;
             if (isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 24;
@@ -257,7 +257,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(6);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 16) >> 16;
             if (_isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 16;
@@ -273,7 +273,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(6);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 16) >> 16;
             if (isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 16;
@@ -289,7 +289,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(7);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 8) >> 8;
             if (_isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 8;
@@ -305,7 +305,7 @@ namespace Isolib.IOPackage
             _lastPosition = _stream.Position;
             byte[] reAr = _reader.ReadBytes(7);
             Array.Resize(ref reAr, 8);
-            long reData = BitConverter.ToInt64(reAr, 0);
+            long reData = (BitConverter.ToInt64(reAr, 0) << 8) >> 8;
             if (isBigEndian)
             {
                 reData = TypeFlipper.ConvertInt64(reData) >> 8;
@@ -701,16 +701,17 @@ namespace Isolib.IOPackage
             {
                 case StringType.ASCII:
                     searchData = System.Text.Encoding.ASCII.GetBytes(value);
-                    return ByteSearch(searchData);
+                    return ByteSearch(searchData, startposition);
                 default:
                     return -1;
             }
         }
 
-        int ByteSearch(byte[] searchData)
+        int ByteSearch(byte[] searchData, long startPosition)
         {
             long tmpPosition = _stream.Position;
-            byte[] readBuffers = _reader.ReadBytes((int)(_stream.Length - tmpPosition));
+            _stream.Position = startPosition;
+            byte[] readBuffers = _reader.ReadBytes((int)(_stream.Length - startPosition));
             _stream.Position = tmpPosition;
             for (var h = 0; h + searchData.Length <= readBuffers.Length; h++)
             {
@@ -718,7 +719,7 @@ namespace Isolib.IOPackage
                 while (j < searchData.Length && readBuffers[h + j] == searchData[j])
                     j++;
                 if (j == searchData.Length)
-                    return (int)(tmpPosition + h);
+                    return (int)(startPosition + h);
             }
             return -1;
         }
@@ -736,7 +737,7 @@ namespace Isolib.IOPackage
             var bufferSize = 1024 * 1024;
             var seekPosition = startPosition;
             var bufferCount = (int)((_stream.Length - startPosition) / bufferSize) + 1;
-            var readBuffers = new byte[bufferSize];
+            var readBuffers = new byte[bufferSize + expectedAr.Length - 1];
             for (var i = 0; i < bufferCount; i++)
             {
                 _stream.Position = seekPosition;
@@ -745,7 +746,9 @@ namespace Isolib.IOPackage
                 {
                     reSize = bufferSize;
                 }
-                reSize = _stream.Read(readBuffers, 0, (int)reSize);
+                // reads on past the buffer by the pattern's length less one, so a match that straddles two buffers is found
+                long readSize = _stream.Read(readBuffers, 0, (int)reSize + expectedAr.Length - 1);
+                reSize = Math.Min(reSize, readSize);
                 for (var h = 0L; h < reSize;)
                 {
 
@@ -753,7 +756,7 @@ namespace Isolib.IOPackage
                     {
                         var matched = true;
                         for (var j = 1; j < expectedAr.Length; j++) {
-                            if (h + j >= reSize || readBuffers[h + j] != expectedAr[j])
+                            if (h + j >= readSize || readBuffers[h + j] != expectedAr[j])
                             {
                                 matched = false;
                                 break;
@@ -785,7 +788,7 @@ namespace Isolib.IOPackage
             var bufferSize = 1024;
             var seekPosition = Position;
             var bufferCount = (int)(_stream.Length / bufferSize) + 1;
-            var readBuffers = new byte[bufferSize];
+            var readBuffers = new byte[bufferSize + expectedAr.Length - 1];
            
             for (var i = 0; i < bufferCount; i++)
             {
@@ -795,7 +798,8 @@ namespace Isolib.IOPackage
                 {
                     reSize = (int)(_stream.Length - seekPosition);
                 }
-                _stream.Read(readBuffers, 0, reSize);
+                // reads on past the buffer by the pattern's length less one, so a match that straddles two buffers is found
+                var readSize = _stream.Read(readBuffers, 0, reSize + expectedAr.Length - 1);
                 for (var h = 0; h < reSize;)
                 {
 
@@ -804,7 +808,7 @@ namespace Isolib.IOPackage
                         var matched = true;
                         for (var j = 1; j < expectedAr.Length; j++)
                         {
-                            if (h + j >= reSize || readBuffers[h + j] != expectedAr[j])
+                            if (h + j >= readSize || readBuffers[h + j] != expectedAr[j])
                             {
                                 matched = false;
                                 break;
@@ -958,7 +962,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(3);
                 Array.Resize(ref reAr, 4);
-                reData = BitConverter.ToInt32(reAr, 0);
+                reData = (BitConverter.ToInt32(reAr, 0) << 8) >> 8;
                 if (_isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt32(reData) >> 8;
@@ -976,7 +980,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(3);
                 Array.Resize(ref reAr, 4);
-                reData = BitConverter.ToInt32(reAr, 0);
+                reData = (BitConverter.ToInt32(reAr, 0) << 8) >> 8;
                 if (isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt32(reData) >> 8;
@@ -1026,7 +1030,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(5);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 24) >> 24;
                 if (_isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 24;
@@ -1044,7 +1048,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(5);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 24) >> 24;
                 if (isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 24;
@@ -1062,7 +1066,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(6);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 16) >> 16;
                 if (_isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 16;
@@ -1080,7 +1084,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(6);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 16) >> 16;
                 if (isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 16;
@@ -1098,7 +1102,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(7);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 8) >> 8;
                 if (_isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 8;
@@ -1116,7 +1120,7 @@ namespace Isolib.IOPackage
                 var currentPosition = _stream.Position;
                 byte[] reAr = _reader.ReadBytes(7);
                 Array.Resize(ref reAr, 8);
-                reData = BitConverter.ToInt64(reAr, 0);
+                reData = (BitConverter.ToInt64(reAr, 0) << 8) >> 8;
                 if (isBigEndian)
                 {
                     reData = TypeFlipper.ConvertInt64(reData) >> 8;

@@ -62,7 +62,7 @@ namespace PackageIO
 
         public static byte[] InsertBytes(ref byte[] Source, uint SourceIndex, byte[] Destination, uint DestinationIndex, uint Length)
         {
-            if (Source == null || Source.Length == 0 || Length == 0 || SourceIndex + Length > Source.Length ||
+            if (Source == null || Source.Length == 0 || Length == 0 || SourceIndex > Source.Length ||
                 Destination == null || Destination.Length == 0 || Length == 0 || DestinationIndex + Length > Destination.Length)
             { return Source; }
             else
@@ -339,13 +339,10 @@ namespace PackageIO
         /// </summary>
         public static System.Drawing.Image ConvertImageFormat(Image Image, ImageFormat Format)
         {
-            using (MemoryStream MS = new MemoryStream())
-            {
-                Image.Save(MS, Format);
-                Image Result = Image.FromStream(MS);
-                MS.Close();
-                return Result;
-            }
+            // GDI+ reads from the stream for as long as the returned image lives, so the stream stays open
+            MemoryStream MS = new MemoryStream();
+            Image.Save(MS, Format);
+            return Image.FromStream(MS);
         }
 
         /// <summary>

@@ -138,7 +138,7 @@ namespace PackageIO.Compression
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void Commit(object target)
 		{
-			((IDisposable)target).Dispose();
+			((IDisposable)target)?.Dispose();
 		}
 	}
 	public enum Mode

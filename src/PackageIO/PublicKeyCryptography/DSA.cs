@@ -155,21 +155,16 @@ namespace PackageIO.PublicKeyCryptography
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public byte[] SignHash(byte[] Hash, uint Index, uint Length, string Algorithm = "sha-1")
 		{
-			formatter.SetHashAlgorithm((Algorithm.ToLower() == "sha-1") ? "SHA1" : "RIPEMD160");
+			// DSA signs the 20-byte digest as it is, whichever hash made it, and the formatters take only the SHA1 name
+			formatter.SetHashAlgorithm("SHA1");
 			return (byte[])SignBuffer((object)formatter, (object)Hash, checked((int)Index), checked((int)Length));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool VerifyHash(byte[] Hash, byte[] Signature, string Algorithm = "sha-1")
 		{
-			if (Algorithm.ToLower() == "sha-1")
-			{
-				deformatter.SetHashAlgorithm("SHA1");
-			}
-			else
-			{
-				deformatter.SetHashAlgorithm("RIPEMD160");
-			}
+			// as in SignHash, a digest of any 20-byte hash is verified under the SHA1 name
+			deformatter.SetHashAlgorithm("SHA1");
 			return VerifyHandle((object)deformatter, (object)Hash, (object)Signature);
 		}
 
@@ -182,14 +177,8 @@ namespace PackageIO.PublicKeyCryptography
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public byte[] GenerateSignature(byte[] Hash, string Algorithm = "sha-1")
 		{
-			if (Algorithm.ToLower() == "sha-1")
-			{
-				formatter.SetHashAlgorithm("SHA1");
-			}
-			else
-			{
-				formatter.SetHashAlgorithm("MD5");
-			}
+			// as in SignHash, a digest of any 20-byte hash is signed under the SHA1 name; a shorter one, such as MD5's, is refused
+			formatter.SetHashAlgorithm("SHA1");
 			return (byte[])CreateSignature((object)formatter, (object)Hash);
 		}
 
