@@ -17,9 +17,9 @@ namespace PackageIO.PublicKeyCryptography
 			provider = new System.Security.Cryptography.DSACryptoServiceProvider();
 			formatter = new System.Security.Cryptography.DSASignatureFormatter(provider);
 			deformatter = new System.Security.Cryptography.DSASignatureDeformatter(provider);
-			ReleaseHandle((object)deformatter);
-			SetParameters((object)deformatter, provider.ExportParameters(false));
-			AttachKey((object)formatter, (object)provider);
+			ReleaseHandle(deformatter);
+			SetParameters(deformatter, provider.ExportParameters(false));
+			AttachKey(formatter, provider);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -29,11 +29,11 @@ namespace PackageIO.PublicKeyCryptography
 			provider = new System.Security.Cryptography.DSACryptoServiceProvider();
 			formatter = new System.Security.Cryptography.DSASignatureFormatter(provider);
 			deformatter = new System.Security.Cryptography.DSASignatureDeformatter(provider);
-			ReleaseHandle((object)deformatter);
-			SetParameters((object)deformatter, provider.ExportParameters(false));
-			AttachKey((object)formatter, (object)provider);
+			ReleaseHandle(deformatter);
+			SetParameters(deformatter, provider.ExportParameters(false));
+			AttachKey(formatter, provider);
 			provider.ImportParameters(Parameters);
-			SetParameters((object)deformatter, provider.ExportParameters(false));
+			SetParameters(deformatter, provider.ExportParameters(false));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -43,11 +43,11 @@ namespace PackageIO.PublicKeyCryptography
 			provider = new System.Security.Cryptography.DSACryptoServiceProvider();
 			formatter = new System.Security.Cryptography.DSASignatureFormatter(provider);
 			deformatter = new System.Security.Cryptography.DSASignatureDeformatter(provider);
-			ReleaseHandle((object)deformatter);
-			SetParameters((object)deformatter, provider.ExportParameters(false));
-			AttachKey((object)formatter, (object)provider);
+			ReleaseHandle(deformatter);
+			SetParameters(deformatter, provider.ExportParameters(false));
+			AttachKey(formatter, provider);
 			provider.ImportCspBlob(CspBlob);
-			SetParameters((object)deformatter, provider.ExportParameters(false));
+			SetParameters(deformatter, provider.ExportParameters(false));
 		}
 
 		public System.Security.Cryptography.DSAParameters Parameters
@@ -55,13 +55,13 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetParameters((object)provider, true);
+				return GetParameters(provider, true);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set
 			{
 				provider.ImportParameters(value);
-				SetParameters((object)deformatter, GetParameters((object)provider, false));
+				SetParameters(deformatter, GetParameters(provider, false));
 			}
 		}
 
@@ -70,13 +70,13 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (byte[])GetKeyHandle((object)provider, true);
+				return (byte[])ExportCspBlob(provider, true);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set
 			{
-				BindFormatter((object)provider, (object)value);
-				SetParameters((object)deformatter, GetParameters((object)provider, false));
+				ImportCspBlob(provider, value);
+				SetParameters(deformatter, GetParameters(provider, false));
 			}
 		}
 
@@ -85,7 +85,7 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (string)GetSignatureHandle((object)provider);
+				return (string)GetKeyExchangeAlgorithm(provider);
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return HasValue((object)provider);
+				return IsPublicOnly(provider);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (string)GetState((object)provider);
+				return (string)GetSignatureAlgorithm(provider);
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (System.Security.Cryptography.CspKeyContainerInfo)GetProviderHandle((object)provider);
+				return (System.Security.Cryptography.CspKeyContainerInfo)GetCspKeyContainerInfo(provider);
 			}
 		}
 
@@ -121,16 +121,16 @@ namespace PackageIO.PublicKeyCryptography
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return (System.Security.Cryptography.KeySizes[])GetDataHandle((object)provider);
+				return (System.Security.Cryptography.KeySizes[])GetLegalKeySizes(provider);
 			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public byte[] SignData(byte[] Buffer, uint Index, uint Length)
 		{
-			using (System.Security.Cryptography.SHA1CryptoServiceProvider sHA1CryptoServiceProvider = new System.Security.Cryptography.SHA1CryptoServiceProvider())
+			using (System.Security.Cryptography.SHA1CryptoServiceProvider sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider())
 			{
-				return (byte[])SignBuffer((object)formatter, (object)sHA1CryptoServiceProvider.ComputeHash(Buffer, checked((int)Index), checked((int)Length)), 0, 20);
+				return (byte[])SignBuffer(formatter, sha1.ComputeHash(Buffer, checked((int)Index), checked((int)Length)), 0, 20);
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace PackageIO.PublicKeyCryptography
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool VerifyData(byte[] Buffer, byte[] Signature)
 		{
-			return ValidateSignature((byte[])SignRange((object)new System.Security.Cryptography.SHA1CryptoServiceProvider(), (object)Buffer, 0u, checked((uint)Buffer.Length)), Signature);
+			return ValidateSignature((byte[])ComputeHash(new System.Security.Cryptography.SHA1CryptoServiceProvider(), Buffer, 0u, checked((uint)Buffer.Length)), Signature);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -157,7 +157,7 @@ namespace PackageIO.PublicKeyCryptography
 		{
 			// DSA signs the 20-byte digest as it is, whichever hash made it, and the formatters take only the SHA1 name
 			formatter.SetHashAlgorithm("SHA1");
-			return (byte[])SignBuffer((object)formatter, (object)Hash, checked((int)Index), checked((int)Length));
+			return (byte[])SignBuffer(formatter, Hash, checked((int)Index), checked((int)Length));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -165,7 +165,7 @@ namespace PackageIO.PublicKeyCryptography
 		{
 			// as in SignHash, a digest of any 20-byte hash is verified under the SHA1 name
 			deformatter.SetHashAlgorithm("SHA1");
-			return VerifyHandle((object)deformatter, (object)Hash, (object)Signature);
+			return VerifySignature(deformatter, Hash, Signature);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -179,13 +179,13 @@ namespace PackageIO.PublicKeyCryptography
 		{
 			// as in SignHash, a digest of any 20-byte hash is signed under the SHA1 name; a shorter one, such as MD5's, is refused
 			formatter.SetHashAlgorithm("SHA1");
-			return (byte[])CreateSignature((object)formatter, (object)Hash);
+			return (byte[])CreateSignature(formatter, Hash);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{
-			Release((object)provider);
+			Release(provider);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -207,7 +207,7 @@ namespace PackageIO.PublicKeyCryptography
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SetProvider(object target, object algorithm)
+		internal static void SetHashAlgorithm(object target, object algorithm)
 		{
 			((System.Security.Cryptography.AsymmetricSignatureFormatter)target).SetHashAlgorithm((string)algorithm);
 		}
@@ -219,7 +219,7 @@ namespace PackageIO.PublicKeyCryptography
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void BindFormatter(object target, object blob)
+		internal static void ImportCspBlob(object target, object blob)
 		{
 			((System.Security.Cryptography.DSACryptoServiceProvider)target).ImportCspBlob((byte[])blob);
 		}
@@ -231,37 +231,37 @@ namespace PackageIO.PublicKeyCryptography
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetKeyHandle(object target, bool includePrivateParameters)
+		internal static object ExportCspBlob(object target, bool includePrivateParameters)
 		{
 			return ((System.Security.Cryptography.DSACryptoServiceProvider)target).ExportCspBlob(includePrivateParameters);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetSignatureHandle(object target)
+		internal static object GetKeyExchangeAlgorithm(object target)
 		{
 			return ((System.Security.Cryptography.AsymmetricAlgorithm)target).KeyExchangeAlgorithm;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static bool HasValue(object target)
+		internal static bool IsPublicOnly(object target)
 		{
 			return ((System.Security.Cryptography.DSACryptoServiceProvider)target).PublicOnly;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetState(object target)
+		internal static object GetSignatureAlgorithm(object target)
 		{
 			return ((System.Security.Cryptography.AsymmetricAlgorithm)target).SignatureAlgorithm;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetProviderHandle(object target)
+		internal static object GetCspKeyContainerInfo(object target)
 		{
 			return ((System.Security.Cryptography.DSACryptoServiceProvider)target).CspKeyContainerInfo;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetDataHandle(object target)
+		internal static object GetLegalKeySizes(object target)
 		{
 			return ((System.Security.Cryptography.AsymmetricAlgorithm)target).LegalKeySizes;
 		}
@@ -275,7 +275,7 @@ namespace PackageIO.PublicKeyCryptography
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object SignRange(object algorithm, object data, uint Index, uint Length)
+		internal static object ComputeHash(object algorithm, object data, uint Index, uint Length)
 		{
 			try
 			{
@@ -283,13 +283,12 @@ namespace PackageIO.PublicKeyCryptography
 			}
 			finally
 			{
-				System.IDisposable obj = (System.IDisposable)((algorithm is System.IDisposable) ? algorithm : null);
-				obj?.Dispose();
+				(algorithm as System.IDisposable)?.Dispose();
 			}
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static bool VerifyHandle(object target, object hash, object signature)
+		internal static bool VerifySignature(object target, object hash, object signature)
 		{
 			return ((System.Security.Cryptography.DSASignatureDeformatter)target).VerifySignature((byte[])hash, (byte[])signature);
 		}
@@ -307,7 +306,7 @@ namespace PackageIO.PublicKeyCryptography
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static bool ValidateHandle(object target, object data, object signature)
+		internal static bool VerifyDataSignature(object target, object data, object signature)
 		{
 			return ((System.Security.Cryptography.DSACryptoServiceProvider)target).VerifyData((byte[])data, (byte[])signature);
 		}
