@@ -28,14 +28,14 @@ namespace PackageIO.Compression
 						case Mode.Compress:
 							stream = new DeflateStream(memoryStream, CompressionMode.Compress);
 							stream.Write(Buffer, (int)Index, (int)Length);
-							Commit((object)stream);
+							Commit(stream);
 							break;
 						case Mode.Decompress:
 						{
 							stream = new DeflateStream(new MemoryStream(Buffer, (int)Index, (int)Length), CompressionMode.Decompress);
 							byte[] array = new byte[4096];
 							int count;
-							while ((count = ReadBlock((object)stream, (object)array, 0, array.Length)) > 0)
+							while ((count = ReadBlock(stream, array, 0, array.Length)) > 0)
 							{
 								memoryStream.Write(array, 0, count);
 							}
@@ -48,8 +48,8 @@ namespace PackageIO.Compression
 				}
 				catch (Exception ex)
 				{
-					Close((object)ex);
-					ResetStream((object)this);
+					SetError(ex);
+					ClearError(this);
 					return null;
 				}
 			}
@@ -73,7 +73,7 @@ namespace PackageIO.Compression
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{
-			Commit((object)stream);
+			Commit(stream);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -82,7 +82,7 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ReleaseState(object stream)
+		internal static void Rewind(object stream)
 		{
 			((Stream)stream).Seek(0L, SeekOrigin.Begin);
 		}
@@ -94,7 +94,7 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SetLevel(object stream, byte value)
+		internal static void WriteByte(object stream, byte value)
 		{
 			((Stream)stream).WriteByte(value);
 		}
@@ -106,13 +106,13 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void Close(object exception)
+		internal static void SetError(object exception)
 		{
 			ProjectData.SetProjectError((Exception)exception);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ResetStream(object target)
+		internal static void ClearError(object target)
 		{
 			ProjectData.ClearProjectError();
 		}

@@ -28,14 +28,14 @@ namespace PackageIO.Compression
 						case Mode.Compress:
 							stream = new GZipStream(memoryStream, CompressionMode.Compress);
 							stream.Write(Buffer, (int)Index, (int)Length);
-							CommitGzip((object)stream);
+							CommitGzip(stream);
 							break;
 						case Mode.Decompress:
 						{
 							stream = new GZipStream(new MemoryStream(Buffer, (int)Index, (int)Length), CompressionMode.Decompress);
 							byte[] array = new byte[4096];
 							int count;
-							while ((count = ReadGzipBlock((object)stream, (object)array, 0, array.Length)) > 0)
+							while ((count = ReadGzipBlock(stream, array, 0, array.Length)) > 0)
 							{
 								memoryStream.Write(array, 0, count);
 							}
@@ -48,8 +48,8 @@ namespace PackageIO.Compression
 				}
 				catch (Exception ex)
 				{
-					CloseGzip((object)ex);
-					ResetGzip((object)this);
+					SetGzipError(ex);
+					ClearGzipError(this);
 					return null;
 				}
 			}
@@ -73,7 +73,7 @@ namespace PackageIO.Compression
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{
-			CommitGzip((object)stream);
+			CommitGzip(stream);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -82,7 +82,7 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ReleaseGzipState(object stream)
+		internal static void RewindGzip(object stream)
 		{
 			((Stream)stream).Seek(0L, SeekOrigin.Begin);
 		}
@@ -94,7 +94,7 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SetGzipLevel(object stream, byte value)
+		internal static void WriteGzipByte(object stream, byte value)
 		{
 			((Stream)stream).WriteByte(value);
 		}
@@ -106,13 +106,13 @@ namespace PackageIO.Compression
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void CloseGzip(object exception)
+		internal static void SetGzipError(object exception)
 		{
 			ProjectData.SetProjectError((Exception)exception);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ResetGzip(object target)
+		internal static void ClearGzipError(object target)
 		{
 			ProjectData.ClearProjectError();
 		}
