@@ -23,7 +23,7 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public RC4(ref byte[] Key)
 		{
-			ReleaseCipher((object)this);
+			ReleaseCipher(this);
 			this.Key = Key;
 		}
 
@@ -102,7 +102,7 @@ namespace Isolib.Encryptions
 		public void TransformFinalBlock(ref byte[] Data, int Index, int Count)
 		{
 			TransformBlock(ref Data, Index, Count);
-			FreeHandle((object)this);
+			FreeHandle(this);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -126,14 +126,14 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public object Clone()
 		{
-			RC4 rC = new RC4();
-			rC.key = (byte[])key.Clone();
-			rC.keyLength = keyLength;
-			rC.counter = counter;
-			rC.index = index;
-			rC.state = new uint[256];
-			SwapState(rC.state, state, 256);
-			return rC;
+			RC4 copy = new RC4();
+			copy.key = (byte[])key.Clone();
+			copy.keyLength = keyLength;
+			copy.counter = counter;
+			copy.index = index;
+			copy.state = new uint[256];
+			CopyState(copy.state, state, 256);
+			return copy;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -198,11 +198,11 @@ namespace Isolib.Encryptions
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void CopyKeyRange(object source, int sourceIndex, object destination, int destinationIndex, int length)
 		{
-			Array.Copy((byte[])source, sourceIndex, (uint[])destination, destinationIndex, checked(length - 1 + 1));
+			Array.Copy((byte[])source, sourceIndex, (uint[])destination, destinationIndex, length);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SwapState(object destination, object source, object length)
+		internal static void CopyState(object destination, object source, object length)
 		{
 			Array.Copy((uint[])source, (uint[])destination, (int)length);
 		}

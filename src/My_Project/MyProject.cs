@@ -30,10 +30,9 @@ namespace PackageIO.My.Resources
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if (IsSameResource((object)resourceMan, (object)null))
+				if (IsSameResource(resourceMan, null))
 				{
-					ResourceManager resourceManager = new ResourceManager("PackageIO.Resources", GetResourceType(typeof(Resources).TypeHandle).Assembly);
-					resourceMan = resourceManager;
+					resourceMan = new ResourceManager("PackageIO.Resources", GetResourceType(typeof(Resources).TypeHandle).Assembly);
 				}
 				return resourceMan;
 			}
