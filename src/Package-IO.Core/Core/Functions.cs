@@ -13,7 +13,7 @@ namespace PackageIO
         #region Byte Functions
         // Removes a byte from a byte array
         public static byte[] RemoveByteAt(byte[] Bytes, int Index)
-        { return DeleteBytes(Bytes, (uint)Index, (uint)1); }
+        { return DeleteBytes(Bytes, (uint)Index, 1); }
         // Removes a byte from a byte array
         public static byte[] RemoveByte(byte[] Bytes, byte ByteToRemove)
         {
@@ -89,20 +89,14 @@ namespace PackageIO
 
         public static bool CompareBytes(ref byte[] Arg0, ref byte[] Arg1)
         {
-            byte[] Buffer0 = Arg0;
-            byte[] Buffer1 = Arg1;
-
-            if (Buffer0.SequenceEqual(Buffer1)) { return true; }
+            if (Arg0.SequenceEqual(Arg1)) { return true; }
             else { return false; }
         }
 
         // Compares two byte atrrays and returns a boolean value
         public static bool CompareBytes(ref byte[] Arg0, ref byte[] Arg1, int Length)
         {
-            byte[] Buffer0 = Arg0;
-            byte[] Buffer1 = Arg1;
-
-            return (GetSmallerNumber(Buffer0.Length, Buffer1.Length) >= Length && Buffer0.Take(Length).SequenceEqual(Buffer1.Take(Length)));
+            return (GetSmallerNumber(Arg0.Length, Arg1.Length) >= Length && Arg0.Take(Length).SequenceEqual(Arg1.Take(Length)));
         }
 
         /// <summary>
@@ -313,8 +307,7 @@ namespace PackageIO
             else
             {
                 var val = SmallerNumber * 100;
-                var percentage = Math.Round((double)val / LargerNumber, DecimalPlaces) + "%";
-                return percentage;
+                return Math.Round((double)val / LargerNumber, DecimalPlaces) + "%";
             }
         }
 
