@@ -21,7 +21,7 @@ namespace PackageIO.Algorithms
             this.HMAC = new System.Security.Cryptography.HMACRIPEMD160();
 
             // Generate a key
-            this.HMAC.Key = OtherAlgorithms.GetRandomBytes(64);
+            this.HMAC.Key = OtherAlgorithms.GetRandomBytes(MinimumKeySize);
         }
 
         /// <summary>
