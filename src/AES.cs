@@ -268,6 +268,7 @@ namespace PackageIO.Encryption
         /// </summary>
         private void EncryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
         {
+            Enc?.Dispose();
             Enc = Alg.CreateEncryptor();
             Buffer = TransformStream(Buffer, Index, Length, Enc);
         }
@@ -277,6 +278,7 @@ namespace PackageIO.Encryption
         /// </summary>
         private void DecryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
         {
+            Dec?.Dispose();
             Dec = Alg.CreateDecryptor();
             Buffer = TransformStream(Buffer, Index, Length, Dec);
         }
@@ -301,6 +303,8 @@ namespace PackageIO.Encryption
         public void Dispose()
         {
             Alg.Clear();
+            this.Enc?.Dispose();
+            this.Dec?.Dispose();
             this.Enc = null;
             this.Dec = null;
             if (_key != null)

@@ -269,6 +269,7 @@ namespace PackageIO.Encryption
         /// </summary>
         private void EncryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
         {
+            Enc?.Dispose();
             Enc = Alg.CreateEncryptor();
             Buffer = TransformStream(Buffer, Index, Length, Enc);
         }
@@ -278,6 +279,7 @@ namespace PackageIO.Encryption
         /// </summary>
         private void DecryptStream(ref byte[] Buffer, ref uint Index, ref uint Length)
         {
+            Dec?.Dispose();
             Dec = Alg.CreateDecryptor();
             Buffer = TransformStream(Buffer, Index, Length, Dec);
         }
@@ -302,6 +304,8 @@ namespace PackageIO.Encryption
         public void Dispose()
         {
             Alg.Clear();
+            this.Enc?.Dispose();
+            this.Dec?.Dispose();
             this.Enc = null;
             this.Dec = null;
             if (_key != null)

@@ -20,6 +20,9 @@ namespace PackageIO.Tests
             byte[] Changed = (byte[])Data.Clone();
             Changed[0] ^= 1;
             Assert.False(Signer.VerifyData(Changed, Signature));
+
+            Signer.Dispose();
+            Assert.Throws<System.ObjectDisposedException>(() => Signer.SignData(Data));
         }
 
         [Fact]

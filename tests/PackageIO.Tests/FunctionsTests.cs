@@ -61,6 +61,7 @@ namespace PackageIO.Tests
             Assert.False(Functions.IsValidXboxString("Xbox"));
             Assert.False(Functions.IsValidXboxString("a:b"));
             Assert.False(Functions.IsValidXboxString("a{b"));
+            Assert.False(Functions.IsValidXboxString("a\u0001b"));
         }
 
         [Fact]

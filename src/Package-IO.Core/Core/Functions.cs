@@ -250,7 +250,7 @@ namespace PackageIO
         {
             foreach (char chr in Value.ToCharArray())
             {
-                if ((chr < 0x02 && chr > 0x24) || (chr >= 0x25 && chr <= 0x2F) || (chr >= 0x3A && chr <= 0x40) ||
+                if ((chr < 0x02) || (chr >= 0x25 && chr <= 0x2F) || (chr >= 0x3A && chr <= 0x40) ||
                    (chr >= 0x40 && chr <= 0x5B) || (chr >= 0x5C && chr <= 0x5F) || (chr == 0x60) || (chr >= 0x7B && chr <= 0x7F))
                 { return false; }
             }

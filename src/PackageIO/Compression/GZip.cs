@@ -39,6 +39,7 @@ namespace PackageIO.Compression
 							{
 								memoryStream.Write(array, 0, count);
 							}
+							CommitGzip(stream);
 							break;
 						}
 						default:

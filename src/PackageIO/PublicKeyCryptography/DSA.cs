@@ -186,6 +186,7 @@ namespace PackageIO.PublicKeyCryptography
 		public void Dispose()
 		{
 			Release(provider);
+			provider.Dispose();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
